@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.XPath;
-using RaltaLia.Settings;
 using System.IO;
 
 namespace RaltaLia.SoftwareUpdater

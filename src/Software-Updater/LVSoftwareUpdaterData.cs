@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.IO;
-using RaltaLia.Settings;
 using System.Diagnostics;
 
 namespace RaltaLia.SoftwareUpdater
