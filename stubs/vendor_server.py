@@ -1,12 +1,13 @@
 #!/usr/bin/env python3
 """Stand-in for the vendor's download server (www.vendor.example), used as an HTTP proxy.
 
-Serves the files of a folder by the path of the requested URL, whatever its host:
-GET http://www.vendor.example/downloads/download/X.xml answers FOLDER/downloads/download/X.xml.
+Answers CONNECT with a tunnel in which it speaks TLS as www.vendor.example (stubs/vendor.pem), and serves the
+files of a folder by the path of the requested URL: https://www.vendor.example/downloads/download/X.xml answers
+FOLDER/downloads/download/X.xml.
 Usage: python3 stubs/vendor_server.py PORT [FOLDER]  (FOLDER defaults to stubs/vendor)
-Then point the updater at it: http_proxy=http://127.0.0.1:PORT
+Then point the updater at it: http_proxy=http://127.0.0.1:PORT, and trust stubs/vendor.pem (cert-sync --user).
 """
-import functools, http.server, os, sys, urllib.parse
+import http.server, os, ssl, sys, urllib.parse
 
 
 class Handler(http.server.SimpleHTTPRequestHandler):
@@ -14,5 +15,16 @@ class Handler(http.server.SimpleHTTPRequestHandler):
         return super().translate_path(urllib.parse.urlsplit(path).path)
 
 
-folder = sys.argv[2] if len(sys.argv) > 2 else os.path.join(os.path.dirname(os.path.abspath(__file__)), "vendor")
-http.server.HTTPServer(("127.0.0.1", int(sys.argv[1])), functools.partial(Handler, directory=folder)).serve_forever()
+class Proxy(http.server.BaseHTTPRequestHandler):
+    def do_CONNECT(self):
+        self.send_response(200)
+        self.end_headers()
+        Handler(context.wrap_socket(self.connection, server_side=True), self.client_address, self.server, directory=folder)
+        self.close_connection = True
+
+
+stubs = os.path.dirname(os.path.abspath(__file__))
+context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
+context.load_cert_chain(os.path.join(stubs, "vendor.pem"))
+folder = sys.argv[2] if len(sys.argv) > 2 else os.path.join(stubs, "vendor")
+http.server.ThreadingHTTPServer(("127.0.0.1", int(sys.argv[1])), Proxy).serve_forever()

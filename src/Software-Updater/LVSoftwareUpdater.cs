@@ -37,7 +37,7 @@ namespace RaltaLia.SoftwareUpdater
                     XmlReaderSettings readerSettings = new XmlReaderSettings();
                     readerSettings.DtdProcessing = DtdProcessing.Prohibit;
                     XPathDocument doc;
-                    using (XmlReader reader = XmlReader.Create("http://www.vendor.example/downloads/download/LVQSoftwareCurrentVersions.xml", readerSettings))
+                    using (XmlReader reader = XmlReader.Create("https://www.vendor.example/downloads/download/LVQSoftwareCurrentVersions.xml", readerSettings))
                     {
                         doc = new XPathDocument(reader);
                     }

@@ -15,14 +15,16 @@ namespace RaltaLia.SoftwareUpdater.Tests
     {
         private const string NewVersion = "A new version of this application is available.";
         private static readonly string Temp = Path.Combine(Path.GetTempPath(), "lvsu-tests-" + Guid.NewGuid().ToString("N"));
+        private static readonly string Stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs"));
         private Process server;
 
         static LVSoftwareUpdaterTests()
         {
-            // The settings file and Mono's registry of these tests live in a temporary folder, never the user's.
+            // The settings file, Mono's registry and its trust of the stand-in vendor server live in a temporary folder, never the user's.
             Directory.CreateDirectory(Path.Combine(Temp, "config"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Temp, "config"));
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Temp, "registry"));
+            Process.Start(new ProcessStartInfo("cert-sync", "--quiet --user \"" + Path.Combine(Stubs, "vendor.pem") + "\"") { UseShellExecute = false }).WaitForExit();
         }
 
         public void Dispose()
@@ -66,7 +68,7 @@ namespace RaltaLia.SoftwareUpdater.Tests
         /// </summary>
         private void Serve(string versions)
         {
-            string script = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/vendor_server.py"));
+            string script = Path.Combine(Stubs, "vendor_server.py");
             string folder = Path.Combine(Temp, "vendor", "downloads", "download");
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "LVQSoftwareCurrentVersions.xml"), "<app>" + versions + "</app>");
