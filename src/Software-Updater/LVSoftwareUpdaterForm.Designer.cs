@@ -39,7 +39,7 @@ namespace RaltaLia.SoftwareUpdater
             resources.ApplyResources(this.buttonOK, "buttonOK");
             this.buttonOK.Name = "buttonOK";
             this.buttonOK.UseVisualStyleBackColor = true;
-            this.buttonOK.Click += new System.EventHandler(this.button1_Click);
+            this.buttonOK.Click += new System.EventHandler(this.buttonOK_Click);
             // 
             // checkBoxNotify
             // 
@@ -58,7 +58,7 @@ namespace RaltaLia.SoftwareUpdater
             this.linkLabelUpdater.Name = "linkLabelUpdater";
             this.linkLabelUpdater.TabStop = true;
             this.linkLabelUpdater.UseCompatibleTextRendering = true;
-            this.linkLabelUpdater.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.linkLabelUpdater.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabelUpdater_LinkClicked);
             // 
             // LVSoftwareUpdaterForm
             // 

@@ -20,7 +20,7 @@ namespace RaltaLia.SoftwareUpdater
             this.linkPath = path;
             this.checkBoxNotify.Checked = checkboxValue;
         }
-        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void linkLabelUpdater_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             OpenBrowser(this.linkPath);
         }
@@ -75,7 +75,7 @@ namespace RaltaLia.SoftwareUpdater
             catch { }
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonOK_Click(object sender, EventArgs e)
         {
             this.Close();
         }
