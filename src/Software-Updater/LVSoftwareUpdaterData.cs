@@ -106,21 +106,20 @@ namespace RaltaLia.SoftwareUpdater
 
         public static string GetXmlSettingsFilePath()
         {
-            string path = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
-            string path2 = path + LVSoftwareUpdaterData.LVAPPDATAPATH;
+            string settingsPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + LVSoftwareUpdaterData.LVAPPDATAPATH;
 
-            if (!Directory.Exists(path2))
+            if (!Directory.Exists(settingsPath))
             {
-                Directory.CreateDirectory(path2);
+                Directory.CreateDirectory(settingsPath);
             }
  
-            path2 += LVSoftwareUpdaterData.SUDATAPATH;
-            if (!Directory.Exists(path2))
+            settingsPath += LVSoftwareUpdaterData.SUDATAPATH;
+            if (!Directory.Exists(settingsPath))
             {
-                Directory.CreateDirectory(path2);
+                Directory.CreateDirectory(settingsPath);
             }
-            path2 += LVSoftwareUpdaterData.SUDATAFILENAME;
-            return path2;
+            settingsPath += LVSoftwareUpdaterData.SUDATAFILENAME;
+            return settingsPath;
         }
     }
 }
