@@ -44,9 +44,8 @@ namespace RaltaLia.SoftwareUpdater
 
                     //Instantiate an XPathNavigator to select nodes.
                     XPathNavigator nav = doc.CreateNavigator();
-                    string expath = "app/application";
                     //Select app/application nodes.
-                    XPathNodeIterator it = nav.Select(expath);
+                    XPathNodeIterator it = nav.Select("app/application");
 
                     //Iterate through the results.
                     while (it.MoveNext())

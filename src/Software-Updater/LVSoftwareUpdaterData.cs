@@ -99,8 +99,7 @@ namespace RaltaLia.SoftwareUpdater
             catch (Exception ex)
             {
                 Trace.Write("Exception saving setting file : \"" + path + "\" ->\r\n" + ex.ToString() + "\r\n");
-                Exception fileNotSaved = new Exception("File not saved", ex);
-                throw fileNotSaved;
+                throw new Exception("File not saved", ex);
             }
         }
 

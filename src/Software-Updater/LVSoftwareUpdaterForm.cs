@@ -57,20 +57,19 @@ namespace RaltaLia.SoftwareUpdater
                 Microsoft.Win32.RegistryKey key =
                       Microsoft.Win32.Registry.ClassesRoot;
                 key = key.OpenSubKey("HTTP\\shell\\open\\command");
-                object o = key.GetValue("");
-                string s = o.ToString();
-                if (s.Length > 1)
+                string browser = key.GetValue("").ToString();
+                if (browser.Length > 1)
                 {
-                    if (s[0] == '\"')
+                    if (browser[0] == '\"')
                     {
-                        s = s.Split('\"')[1];
+                        browser = browser.Split('\"')[1];
                     }
                     else
                     {
-                        s = s.Split(' ')[0];
+                        browser = browser.Split(' ')[0];
                     }
                 }
-                System.Diagnostics.Process.Start(s, "\"" + uri.AbsoluteUri + "\"");
+                System.Diagnostics.Process.Start(browser, "\"" + uri.AbsoluteUri + "\"");
             }
             catch { }
         }
